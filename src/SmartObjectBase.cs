@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
-using IxleNor.ResourceManager;
 
 /// <summary>
 /// Base for smart object scripts: binds public HideInInspector fields to same-named child elements,
