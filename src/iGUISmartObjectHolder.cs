@@ -118,5 +118,8 @@ public class iGUISmartObjectHolder : iGUICustomContainer
 
     public void SaveInstanceToPrefab()
     {
+#if UNITY_EDITOR
+        UnityEditor.PrefabUtility.ReplacePrefab(m_smartObjectInstance.gameObject, smartObjectPrototype.gameObject);
+#endif
     }
 }
