@@ -5,7 +5,12 @@ using Xunit;
 
 public class iGuiExtensionsTests : SceneTest
 {
-    private readonly iGUIRoot root = Add<iGUIRoot>(null, 0, 0, 1000, 1000);
+    private readonly iGUIRoot root;
+
+    public iGuiExtensionsTests()
+    {
+        root = Add<iGUIRoot>(null, 0, 0, 1000, 1000);
+    }
 
     [Fact]
     public void CollapseContainerToItemsPlusMarginsAndPadding()
