@@ -34,7 +34,7 @@ namespace UnityEngine
         public static Object Instantiate(Object original)
         {
             var source = (GameObject)original;
-            var copy = new GameObject(source.name);
+            var copy = new GameObject(source.name + "(Clone)");
             CopyInto(source, copy);
             return copy;
         }
