@@ -233,7 +233,6 @@ namespace UnityEngine
         public Color color;
     }
 
-    [AttributeUsage(AttributeTargets.Field)]
     public class HideInInspector : Attribute
     {
     }
