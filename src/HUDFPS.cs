@@ -106,8 +106,8 @@ public class HUDFPS : MonoBehaviour
         // Both targets are updated when both components exist.
         if (m_guiText)
         {
-            guiText.text = s;
-            guiText.material.color = color;
+            m_guiText.text = s;
+            m_guiText.material.color = color;
         }
         if (m_guiLabel)
         {

@@ -39,7 +39,7 @@ public class HUDFPSTests : SceneTest
     [Fact]
     public void GuiTextGetsTextAndMaterialColour()
     {
-        GUIText text = Fps<GUIText>(0.02f).guiText;
+        GUIText text = Fps<GUIText>(0.02f).GetComponent<GUIText>();
         Host.Frame(0.02f);
         Assert.Equal(("50 fps", Color.green), (text.text, text.material.color));
     }
