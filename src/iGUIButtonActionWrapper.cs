@@ -57,7 +57,7 @@ public class iGUIButtonActionWrapper : MonoBehaviour
         iGUIButtonActionWrapper instance = CreateInstance(button.gameObject);
         instance.m_justClicked = 0;
         instance.m_button = button;
-        (instance.m_button as iGUIButton).clickCallback += instance.OnButtonClick;
+        button.clickCallback += instance.OnButtonClick;
         return instance;
     }
 
@@ -67,7 +67,7 @@ public class iGUIButtonActionWrapper : MonoBehaviour
         iGUIButtonActionWrapper instance = CreateInstance(button.gameObject);
         instance.m_justClicked = 0;
         instance.m_button = button;
-        (instance.m_button as iGUIImage).clickCallback += instance.OnButtonClick;
+        button.clickCallback += instance.OnButtonClick;
         return instance;
     }
 
@@ -86,7 +86,7 @@ public class iGUIButtonActionWrapper : MonoBehaviour
 
     public void SetClickCallback(iGUIEventCallback callback)
     {
-        ButtonClicked = new Action<iGUIElement>(callback.Invoke);
+        ButtonClicked = callback.Invoke;
     }
 
     public void SetClickCallback(Action<iGUIElement> callback)
@@ -106,7 +106,7 @@ public class iGUIButtonActionWrapper : MonoBehaviour
 
     public void AddClickCallback(iGUIEventCallback callback)
     {
-        ButtonClicked += new Action<iGUIElement>(callback.Invoke);
+        ButtonClicked += callback.Invoke;
     }
 
     private void OnButtonClick(iGUIElement caller)
