@@ -21,8 +21,7 @@ public static class GUIHelper
     /// </summary>
     public static Rect GetPositionFromGizmo(iGUIElement a_gizmo, iGUIElement a_targetElement)
     {
-        Rect[] rects = GetPositionFromGizmo(a_gizmo, a_targetElement, 1, 0, true);
-        return rects[0];
+        return GetPositionFromGizmo(a_gizmo, a_targetElement, 1, 0, true)[0];
     }
 
 	/// <summary>

@@ -7,7 +7,6 @@ public class iGUISmartObjectHelper
     /// </summary>
     public static bool IsFieldForVariable(FieldInfo field)
     {
-        bool result = field.IsPublic && field.GetCustomAttributes(typeof(UnityEngine.HideInInspector), false).Length == 1;
-        return result;
+        return field.IsPublic && field.GetCustomAttributes(typeof(UnityEngine.HideInInspector), false).Length == 1;
     }
 }

@@ -86,10 +86,8 @@ public class iGUISmartObjectHolder : iGUICustomContainer
             // Parenting before refreshRect makes the holder lay out the new child.
             m_smartObjectInstance.transform.parent = transform;
             refreshRect();
-            {
-                m_smartObjectInstance.gameObject.name = holderName + "_SmartPrefab";
-                gameObject.name = holderName + "_Placeholder";
-            }
+            m_smartObjectInstance.gameObject.name = holderName + "_SmartPrefab";
+            gameObject.name = holderName + "_Placeholder";
             // Nested holders inside the new instance are initialised now rather than waiting for
             // their own Start.
             if (runtime)
@@ -108,12 +106,8 @@ public class iGUISmartObjectHolder : iGUICustomContainer
 
     static private iGUISmartObject InstantiateSmartObject(iGUISmartObject prototype, bool runtime)
     {
-        iGUISmartObject smartObject;
-        {
-            var gm = Instantiate(prototype.gameObject) as GameObject;
-            smartObject = gm.GetComponent<iGUISmartObject>();
-        }
-        return smartObject;
+        var gm = Instantiate(prototype.gameObject) as GameObject;
+        return gm.GetComponent<iGUISmartObject>();
     }
 
     public void SaveInstanceToPrefab()

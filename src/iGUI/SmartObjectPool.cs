@@ -18,8 +18,7 @@ namespace iGUI
 
         private SmartPrefab<T> CreateNewInstance<T>(iGUIContainer container) where T : SmartObjectBase
         {
-            SmartPrefab<T> element = SmartPrefab<T>.Create(container);
-            return element;
+            return SmartPrefab<T>.Create(container);
         }
 
         /// <summary>

@@ -140,8 +140,7 @@ namespace iGUI
         {
             string smartPrefabName = typeName.Replace("iGUISmartPrefab_", string.Empty);
             string subfolderName = FindSmartPrefabFolder(smartPrefabName);
-            string fullName = subfolderName + "/" + smartPrefabName;
-            return fullName;
+            return subfolderName + "/" + smartPrefabName;
         }
 
         /// <summary>
