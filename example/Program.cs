@@ -1,4 +1,4 @@
-// The start: plays Unity's part for the GUI scripts. Builds a small scene in code, runs frames
+// Example program: plays Unity's part for the GUI scripts. Builds a small scene in code, runs frames
 // through the stand-in's frame step, clicks on some frames and prints what the scripts show.
 using System;
 using System.Collections.Generic;

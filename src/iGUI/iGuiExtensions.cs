@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using iGUI;
 using UnityEngine;
 using IxleNor.Common;
 
